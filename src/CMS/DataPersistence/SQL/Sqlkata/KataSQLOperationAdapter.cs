@@ -216,9 +216,9 @@ public class KataSQLOperationAdapter : IOperationAdapter
                     .Except(options?.IgnoreUpdates ?? Array.Empty<string>());
                 var eachQuery = new Query().From(TableName);
 
-                // The WHERE uses options.KeyColumns with stored values, not the keys argument; the
-                // two lists should name the same columns.
-                foreach (var column in options?.KeyColumns ?? Array.Empty<string>())
+                // The WHERE uses options.KeyColumns with stored values, or the keys argument when
+                // KeyColumns is not given.
+                foreach (var column in options?.KeyColumns ?? keys)
                 {
                     eachQuery = eachQuery.Where(column, item.Origin[column]);
                 }

@@ -1,0 +1,8 @@
+namespace Ao.Stock.Mirror;
+
+/// <summary>
+/// The context handed along with a query to an executer.
+/// </summary>
+public class QueryExecuteContext
+{
+}
