@@ -26,5 +26,5 @@ done
 mariadb --no-defaults --socket="$dir/sock" -uroot \
     -e "CREATE USER 'test'@'127.0.0.1' IDENTIFIED BY 'test'; GRANT ALL ON *.* TO 'test'@'127.0.0.1';"
 
-export MARIADB_CONNECTION="Server=127.0.0.1;Port=$port;User ID=test;Password=test;IgnoreCommandTransaction=true"
+export MARIADB_CONNECTION="Server=127.0.0.1;Port=$port;User ID=test;Password=test"
 "$@"

@@ -72,9 +72,10 @@ public class OperationAdapterTests
         }
         using (adapter.CreateOperationTransaction(IsolationLevel.ReadCommitted))
         {
-            adapter.Insert(new List<IDictionary<string, object>> { Row(2, "b", null) });
+            adapter.Update(new[] { "id" }, new List<IDictionary<string, object>> { Row(1, "A", null), Row(2, "b", null) });
         }
+        adapter.Insert(new List<IDictionary<string, object>> { Row(3, "c", null) });
 
-        Assert.Equal(new[] { "1|a|NULL|NULL" }, MariaDb.Rows(connection));
+        Assert.Equal(new[] { "1|a|NULL|NULL", "3|c|NULL|NULL" }, MariaDb.Rows(connection));
     }
 }

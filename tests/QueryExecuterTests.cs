@@ -17,6 +17,9 @@ public class QueryExecuterTests
         var count = await executer.CountAsync(new Query("items").Where("id", ">", 0).SelectRaw("COUNT(*)").GroupBy("name"), new QueryExecuteContext());
 
         Assert.Equal(3, count);
+
+        await adapter.InsertAsync(new[] { "id", "name" }, new[] { new object[] { 2000000000, "c" }, new object[] { 2100000000, "c" } });
+        Assert.Equal(4100000006, await executer.CountAsync(new Query("items").AsSum("id"), new QueryExecuteContext()));
     }
 
     [Fact]

@@ -30,6 +30,11 @@ public class KataSQLOperationAdapter : IOperationAdapter
     public string TableName { get; }
     public QueryFactory QueryFactory { get; }
 
+    // The transaction that CreateOperationTransaction began; commands carry it until it is committed or
+    // disposed, when its Connection turns null.
+    private IDbTransaction? transaction;
+    private IDbTransaction? ActiveTransaction => transaction?.Connection == null ? null : transaction;
+
     public void EnsureOpen()
     {
         if (DbConnection.State == ConnectionState.Closed)
@@ -40,40 +45,41 @@ public class KataSQLOperationAdapter : IOperationAdapter
 
     public void Clear()
     {
-        QueryFactory.Query(TableName).Delete();
+        QueryFactory.Query(TableName).Delete(ActiveTransaction);
     }
 
     public Task ClearAsync()
     {
-        return QueryFactory.Query(TableName).DeleteAsync();
+        return QueryFactory.Query(TableName).DeleteAsync(ActiveTransaction);
     }
 
     public IOperationTransaction CreateOperationTransaction(IsolationLevel level)
     {
         var transaction = DbConnection.BeginTransaction(level);
+        this.transaction = transaction;
         return new OperationTransaction(transaction);
     }
 
     public void Insert(IEnumerable<string> columns, IEnumerable<IEnumerable<object>> values)
     {
-        QueryFactory.Query(TableName).Insert(columns, values);
+        QueryFactory.Query(TableName).Insert(columns, values, ActiveTransaction);
     }
 
     public void Insert(List<IDictionary<string, object>> datas)
     {
         // Column names come from the first row only, so every row must share its key set and key
         // order; an empty list throws here.
-        QueryFactory.Query(TableName).Insert(datas[0].Keys, datas.Select(x => x.Values));
+        QueryFactory.Query(TableName).Insert(datas[0].Keys, datas.Select(x => x.Values), ActiveTransaction);
     }
 
     public Task InsertAsync(IEnumerable<string> columns, IEnumerable<IEnumerable<object>> values)
     {
-        return QueryFactory.Query(TableName).InsertAsync(columns, values);
+        return QueryFactory.Query(TableName).InsertAsync(columns, values, ActiveTransaction);
     }
 
     public Task InsertAsync(List<IDictionary<string, object>> datas)
     {
-        return QueryFactory.Query(TableName).InsertAsync(datas[0].Keys, datas.Select(x => x.Values));
+        return QueryFactory.Query(TableName).InsertAsync(datas[0].Keys, datas.Select(x => x.Values), ActiveTransaction);
     }
 
     public List<UpdateResult> Update(IList<string> keys, IEnumerable<string> columns,
@@ -136,7 +142,7 @@ public class KataSQLOperationAdapter : IOperationAdapter
         }
 
         // these are the data exists
-        var existsData = queryForFind.Get();
+        var existsData = queryForFind.Get(ActiveTransaction);
 
         // combine keys into  data map
         var existsMaps = new Dictionary<DynamicRowKey, IDictionary<string, object>>();
@@ -201,7 +207,7 @@ public class KataSQLOperationAdapter : IOperationAdapter
         {
             // New rows share one insert whose columns come from the first added row, so all added
             // rows need the same keys in the same order.
-            QueryFactory.Query(TableName).Insert(addRows[0].Keys, addRows.Select(x => x.Values));
+            QueryFactory.Query(TableName).Insert(addRows[0].Keys, addRows.Select(x => x.Values), ActiveTransaction);
         }
 
         // bulk update with multiple result
@@ -231,7 +237,7 @@ public class KataSQLOperationAdapter : IOperationAdapter
             var sqlResult = Compiler.Compile(multipleQueries);
             // All updates are compiled into one batch and sent in a single call with a 30 second
             // timeout.
-            QueryFactory.Connection.Execute(sqlResult.Sql, sqlResult.NamedBindings, commandTimeout: 30);
+            QueryFactory.Connection.Execute(sqlResult.Sql, sqlResult.NamedBindings, ActiveTransaction, commandTimeout: 30);
         }
 
         return updateResults;

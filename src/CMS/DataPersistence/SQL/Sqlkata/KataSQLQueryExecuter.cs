@@ -31,9 +31,8 @@ public class KataSQLQueryExecuter(DbConnection dbConnection, Compiler compiler)
         long count = 0;
         while (reader.Read())
         {
-            // GetInt32 needs the first column to be an integer of at most 32 bits per row; the sum
-            // is kept as long.
-            count += reader.GetInt32(0);
+            // The first column is read as any number up to 64 bits, e.g. COUNT's BIGINT, and summed as long.
+            count += Convert.ToInt64(reader.GetValue(0));
         }
 
         return count;
