@@ -50,8 +50,7 @@ namespace Ao.Stock.Kata.Copying
             }
             var executedResult = await Target.Connection.ExecuteNonQueryAsync(insertValuesSQL);
 
-            var result = new RowWriteResult<string>(Names, new[] { new QueryTranslateResult(insertValuesSQL) }, executedResult);
-            return result;
+            return new RowWriteResult<string>(Names, new[] { new QueryTranslateResult(insertValuesSQL) }, executedResult);
         }
     }
 }
