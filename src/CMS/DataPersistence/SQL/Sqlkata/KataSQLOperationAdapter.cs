@@ -55,8 +55,7 @@ public class KataSQLOperationAdapter : IOperationAdapter
 
     public IOperationTransaction CreateOperationTransaction(IsolationLevel level)
     {
-        var transaction = DbConnection.BeginTransaction(level);
-        this.transaction = transaction;
+        transaction = DbConnection.BeginTransaction(level);
         return new OperationTransaction(transaction);
     }
 
@@ -134,7 +133,7 @@ public class KataSQLOperationAdapter : IOperationAdapter
         {
             // Every row must contain every key column, otherwise the indexer throws before any
             // query runs.
-            var keyValues = (from x in keys let fieldValue = data[x] select new KeyValuePair<string, object>(x, fieldValue)).ToList();
+            var keyValues = (from x in keys select new KeyValuePair<string, object>(x, data[x])).ToList();
             var orQuery = keyValues.Aggregate(new Query(), (current, keyValue) => current.Where(keyValue.Key, keyValue.Value));
             // Each row adds one OR group of ANDed key conditions, e.g. keys (A,B) and two rows
             // give (A=1 AND B=2) OR (A=3 AND B=4).
